@@ -86,9 +86,10 @@ namespace ZennoVex.Nimbus.BuildTool
                 using (StopwatchTimer timer = StartStopwatch())
                 using (Process process = Process.Start(processStartInfo))
                 {
-                    // Standard error is read to the end before ExitCode is checked, which waits
-                    // for signtool to exit and keeps the pipe from filling.
+                    // Standard error is read to the end before waiting for signtool to exit, which
+                    // keeps the pipe from filling; ExitCode can only be read once it has exited.
                     string standardError = process.StandardError.ReadToEnd();
+                    process.WaitForExit();
 
                     // A non-zero exit leaves result false, so the task fails after the error is
                     // logged.

@@ -1,0 +1,4 @@
+/* Driver version, written by the build.
+   Do not edit by hand. */
+#define DRIVER_VERSION "1.0.0"
+#define DRIVER_VENDOR "ZennoVex"

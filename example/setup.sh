@@ -1,0 +1,15 @@
+#!/usr/bin/env bash
+# Prepares what the example needs outside its own folder: a code-signing certificate, made with
+# openssl and filed in the signtool stand-in's "my" store under its SHA-1 thumbprint.
+set -eu
+here=$(cd "$(dirname "$0")" && pwd)
+out="$here/out"
+store="${SIGNTOOL_STORE:-$HOME/.signtool}/my"
+mkdir -p "$out" "$store"
+
+openssl req -x509 -newkey rsa:2048 -nodes -days 365 -subj "/CN=Nimbus Example Code Signing" \
+  -keyout "$out/signing.key" -out "$out/signing.crt" 2>/dev/null
+thumbprint=$(openssl x509 -in "$out/signing.crt" -noout -fingerprint -sha1 | sed 's/.*=//; s/://g' | tr 'A-F' 'a-f')
+cat "$out/signing.crt" "$out/signing.key" > "$store/$thumbprint.pem"
+echo "$thumbprint" > "$out/thumbprint.txt"
+echo "Code-signing certificate $thumbprint filed in $store"
