@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Prepares what the example needs outside its own folder: a code-signing certificate, made with
-# openssl and filed in the signtool stand-in's "my" store under its SHA-1 thumbprint.
+# openssl and filed in the signtool stand-in's "my" store under its SHA-1 thumbprint, and the
+# registry value that points at the IVI master configuration store, a new empty one in example/out.
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
 out="$here/out"
@@ -13,3 +14,7 @@ thumbprint=$(openssl x509 -in "$out/signing.crt" -noout -fingerprint -sha1 | sed
 cat "$out/signing.crt" "$out/signing.key" > "$store/$thumbprint.pem"
 echo "$thumbprint" > "$out/thumbprint.txt"
 echo "Code-signing certificate $thumbprint filed in $store"
+
+echo '<IviConfigStore />' > "$out/IviConfigurationStore.xml"
+csharp -e "Microsoft.Win32.Registry.SetValue(@\"HKEY_LOCAL_MACHINE\\SOFTWARE\\IVI Foundation\\IviConfigurationStore\", \"MasterStore\", @\"$out/IviConfigurationStore.xml\");"
+echo "IVI master configuration store: $out/IviConfigurationStore.xml"

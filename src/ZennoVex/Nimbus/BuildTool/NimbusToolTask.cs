@@ -149,7 +149,8 @@ namespace ZennoVex.Nimbus.BuildTool
         {
             if (entry.HasDetail)
             {
-                Log.LogMessage(string.Empty, string.Empty, string.Empty, entry.File, entry.LineStart, entry.ColumnStart, entry.LineEnd, entry.ColumnEnd, MessageImportance.Normal, entry.Message);
+                // xbuild's TaskLoggingHelper has no located LogMessage, so the location leads the text.
+                Log.LogMessage(MessageImportance.Normal, "{0}({1},{2},{3},{4}): {5}", entry.File, entry.LineStart, entry.ColumnStart, entry.LineEnd, entry.ColumnEnd, entry.Message);
             }
             else
             {
