@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Prepares what the example needs outside its own folder: a code-signing certificate, made with
 # openssl and filed in the signtool stand-in's "my" store under its SHA-1 thumbprint, and the
-# registry value that points at the IVI master configuration store, a new empty one in example/out.
+# registry value that points at the IVI master configuration store, a new empty one in example/out;
+# and a strong-name key pair with its public key, made with Mono's sn.
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
 out="$here/out"
@@ -18,3 +19,7 @@ echo "Code-signing certificate $thumbprint filed in $store"
 echo '<IviConfigStore />' > "$out/IviConfigurationStore.xml"
 csharp -e "Microsoft.Win32.Registry.SetValue(@\"HKEY_LOCAL_MACHINE\\SOFTWARE\\IVI Foundation\\IviConfigurationStore\", \"MasterStore\", @\"$out/IviConfigurationStore.xml\");"
 echo "IVI master configuration store: $out/IviConfigurationStore.xml"
+
+rm -f "$out/SampleDriver.snk" "$out/SampleDriver.pub"
+sn -q -k "$out/SampleDriver.snk" && sn -q -p "$out/SampleDriver.snk" "$out/SampleDriver.pub"
+echo "Strong-name key pair: $out/SampleDriver.snk, public key: $out/SampleDriver.pub"

@@ -6,6 +6,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
 namespace ZennoVex.Nimbus.BuildTool
@@ -85,10 +86,12 @@ namespace ZennoVex.Nimbus.BuildTool
                         bitness));
 
                 // Parses the generated directory XML again to collect each Component Id, so every
-                // generated component gets a ComponentRef; the "c:" prefix must resolve in that
-                // XML or XPath throws.
+                // generated component gets a ComponentRef; the "c:" prefix is mapped to the WiX
+                // namespace of the templates, or XPath would throw.
                 var doc = XDocument.Load(new StringReader(directories.ToString()));
-                foreach (var componentId in doc.XPathSelectElements(".//c:Component")
+                var namespaces = new XmlNamespaceManager(new NameTable());
+                namespaces.AddNamespace("c", "http://schemas.microsoft.com/wix/2006/wi");
+                foreach (var componentId in doc.XPathSelectElements(".//c:Component", namespaces)
                     .Select(e => e.Attribute("Id").Value))
                 {
                     componentRefs.Append(GetComponentRef(componentId));

@@ -1,0 +1,9 @@
+namespace ZennoVex.Nimbus.IviC
+{
+    /// <summary>
+    /// An IVI-C driver: what every driver holds.
+    /// </summary>
+    public class IviCDriver : DriverBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZennoVex.Nimbus.IviCom
+{
+    public class IviComEnumMember
+    {
+        public string Name { get; internal set; }
+
+        public string HelpSummary { get; internal set; }
+    }
+}

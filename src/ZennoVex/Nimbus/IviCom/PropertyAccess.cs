@@ -1,0 +1,9 @@
+namespace ZennoVex.Nimbus.IviCom
+{
+    public enum PropertyAccess
+    {
+        ReadWrite,
+        ReadOnly,
+        WriteOnly
+    }
+}

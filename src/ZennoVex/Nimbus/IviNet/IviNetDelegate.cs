@@ -1,0 +1,6 @@
+namespace ZennoVex.Nimbus.IviNet
+{
+    public class IviNetDelegate : IviNetTypeMemberContainer
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZennoVex.Nimbus.IviNet
+{
+    public class IviNetEnumMember
+    {
+        public string Name { get; internal set; }
+
+        public string HelpSummary { get; internal set; }
+    }
+}
