@@ -2,7 +2,9 @@
 # Prepares what the example needs outside its own folder: a code-signing certificate, made with
 # openssl and filed in the signtool stand-in's "my" store under its SHA-1 thumbprint, and the
 # registry value that points at the IVI master configuration store, a new empty one in example/out;
-# and a strong-name key pair with its public key, made with Mono's sn.
+# a strong-name key pair with its public key, made with Mono's sn; the Help 2 compiler's COM
+# registration and the three help viewers' library managers, pointing at the stand-ins in
+# stubs/tools.
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
 out="$here/out"
@@ -23,3 +25,8 @@ echo "IVI master configuration store: $out/IviConfigurationStore.xml"
 rm -f "$out/SampleDriver.snk" "$out/SampleDriver.pub"
 sn -q -k "$out/SampleDriver.snk" && sn -q -p "$out/SampleDriver.snk" "$out/SampleDriver.pub"
 echo "Strong-name key pair: $out/SampleDriver.snk, public key: $out/SampleDriver.pub"
+
+tools=$(cd "$here/../stubs/tools" && pwd)
+csharp -e "Microsoft.Win32.Registry.SetValue(@\"HKEY_CLASSES_ROOT\\CLSID\\{DA538D92-1049-11D2-A4B4-00104BD35090}\\LocalServer32\", \"\", @\"\"\"$tools/HxComp.exe\"\"\");"
+echo "Help 2 compiler: $tools/HxComp.exe"
+bash "$here/help-viewers.sh" all

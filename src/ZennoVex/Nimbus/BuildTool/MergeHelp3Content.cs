@@ -173,9 +173,10 @@ namespace ZennoVex.Nimbus.BuildTool
 
             using (Process process = Process.Start(processStartInfo))
             {
-                // Standard output is read to the end before ExitCode is checked; this waits for
-                // the process to finish and keeps a full output pipe from blocking it.
+                // Standard output is read to the end before waiting for the process to finish,
+                // which keeps a full output pipe from blocking it; ExitCode needs the wait.
                 string stdOutput = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
 
                 // it's tough to determine whether the OS supports .NET 3.5 and the installer gives a different error code than msi
                 // Microsoft precedent seems to be to ignore this type of a missing pre-requisite
