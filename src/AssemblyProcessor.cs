@@ -10,7 +10,7 @@ using HostEnvironment = Microsoft.Cci.PeReader.DefaultHost;
 /// Drives one step of assembly post-processing per private method, each taking its paths and
 /// positional arguments from ProcessorOptions.
 /// </summary>
-internal class AssemblyProcessor
+internal partial class AssemblyProcessor
 {
 	#region methods
 

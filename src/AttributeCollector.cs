@@ -30,7 +30,7 @@ internal class AttributeCollector : DriverMemberTraverser
 
   protected sealed override void VisitDriverProperty(IPropertyDefinition propertyDefinition)
   {
-    List<Attribute> attributes = PropertyAttributeReader.GetPropertyAttributes(propertyDefinition, this.DriverType, this.CodeGeneratorHost.ClrDriverTypes.CollectedAttributeType).ToList();
+    List<Attribute> attributes = PropertyAttributeReader.GetAttributes(propertyDefinition, this.DriverType, this.CodeGeneratorHost.ClrDriverTypes.CollectedAttributeType).ToList();
     if (attributes.Count > 0)
     {
       this.AddAttributeValues(propertyDefinition, attributes);

@@ -70,18 +70,18 @@ internal static partial class BuildLog
 		if (!string.IsNullOrEmpty(parentElem))
 		{
 			writer.WriteStartElement(parentElem);
-			writer.WriteAttributeString("type", OutputCollection.Exceptions.ToString());
+			writer.WriteAttributeString("OutputCollection", OutputCollection.Exceptions.ToString());
 		}
 
 		try
 		{
-			writer.WriteElementString("type", ex.GetType().FullName);
-			writer.WriteElementString("message", ex.Message);
+			writer.WriteElementString("Source", ex.GetType().FullName);
+			writer.WriteElementString("Message", ex.Message);
 			writer.WriteElementString("stackTrace", ex.StackTrace);
 
 			if (ex.InnerException != null)
 			{
-				writer.WriteStartElement("innerException");
+				writer.WriteStartElement("InnerException");
 				try
 				{
 					writeException(writer, string.Empty, ex.InnerException);
@@ -95,7 +95,7 @@ internal static partial class BuildLog
 			{
 				// An empty innerException element is always written, so every exception record has
 				// the same shape.
-				writer.WriteElementString("innerException", string.Empty);
+				writer.WriteElementString("InnerException", string.Empty);
 			}
 		}
 		finally
@@ -108,8 +108,8 @@ internal static partial class BuildLog
 	}
 
 	/// <summary>
-	/// Writes all collected entries as one &lt;log&gt; element to standard output, in the order
-	/// they were added. An empty collection gives an empty &lt;log&gt;.
+	/// Writes all collected entries as one &lt;ExecutionLog&gt; element to standard output, in the
+	/// order they were added. An empty collection gives an empty &lt;ExecutionLog&gt;.
 	/// </summary>
 	internal static void WriteLog()
 	{
@@ -119,7 +119,7 @@ internal static partial class BuildLog
 
 		writer.Formatting = Formatting.Indented;
 
-		writer.WriteStartElement("log");
+		writer.WriteStartElement("ExecutionLog");
 
 		try
 		{
@@ -130,22 +130,22 @@ internal static partial class BuildLog
 				if (info.Exception == null)
 				{
 					//normal message
-					writer.WriteStartElement("message");
+					writer.WriteStartElement("LogEntry");
 
 					try
 					{
-						writer.WriteAttributeString("type", info.MessageType.ToString());
-						writer.WriteElementString("message", info.Message);
+						writer.WriteAttributeString("OutputCollection", info.MessageType.ToString());
+						writer.WriteElementString("Message", info.Message);
 
 						// Location fields are written only when a location was given; the short
 						// overloads always pass null.
 						if (info.SourceLocation != null)
 						{
-							writer.WriteElementString("sourceFilePath", info.SourceLocation.FilePath);
-							writer.WriteElementString("startLine", info.SourceLocation.StartLine.ToString());
-							writer.WriteElementString("endLine", info.SourceLocation.EndLine.ToString());
-							writer.WriteElementString("startColumn", info.SourceLocation.StartColumn.ToString());
-							writer.WriteElementString("endColumn", info.SourceLocation.EndColumn.ToString());
+							writer.WriteElementString("File", info.SourceLocation.FilePath);
+							writer.WriteElementString("LineStart", info.SourceLocation.StartLine.ToString());
+							writer.WriteElementString("LineEnd", info.SourceLocation.EndLine.ToString());
+							writer.WriteElementString("ColumnStart", info.SourceLocation.StartColumn.ToString());
+							writer.WriteElementString("ColumnEnd", info.SourceLocation.EndColumn.ToString());
 						}
 					}
 					finally
@@ -156,7 +156,7 @@ internal static partial class BuildLog
 				else
 				{
 					//exception
-					writeException(writer, "message", info.Exception);
+					writeException(writer, "LogEntry", info.Exception);
 				}
 			}
 		}

@@ -56,7 +56,7 @@ internal abstract class CodeGeneratorBase
             EventDefinition eventDef = memberDef as EventDefinition;
             if (propertyDef != null)
             {
-                mwAttributes = PropertyAttributeReader.GetPropertyAttributes(propertyDef, clrDriverType, CodeGeneratorHost.ClrDriverTypes.IgnoreClrDriverAttribute, true);
+                mwAttributes = PropertyAttributeReader.CreateAttributeEnumerable(propertyDef, clrDriverType, CodeGeneratorHost.ClrDriverTypes.IgnoreClrDriverAttribute, true);
             }
             else if (eventDef != null)
             {

@@ -55,7 +55,7 @@ internal abstract class DriverAwareCodeGenerator : CodeGeneratorBase
 
         AttributeArgumentReader mwAh;
         string[] family;
-        foreach (Attribute mwAttribute in PropertyAttributeReader.GetPropertyAttributes(propertyDef, clrDriverType, attributeType))
+        foreach (Attribute mwAttribute in PropertyAttributeReader.GetAttributes(propertyDef, clrDriverType, attributeType))
         {
             mwAh = new AttributeArgumentReader(mwAttribute);
             family = mwAh.GetValue<string[]>("Families");

@@ -20,7 +20,7 @@ internal abstract class DriverMemberTraverser : MetadataTraverser
   }
   
   protected CodeGeneratorHost CodeGeneratorHost { get; private set; }
-  protected Type DriverType { get; private set; }
+  protected internal Type DriverType { get; private set; }
   protected ITypeDefinition MethodAttributeType { get; private set; }
   protected ITypeDefinition PropertyAttributeType { get; private set; }
   protected ITypeDefinition EventAttributeType { get; private set; }
@@ -33,7 +33,7 @@ internal abstract class DriverMemberTraverser : MetadataTraverser
   {
     if (this.CodeGeneratorHost.CciDriverTypes.IsDriverType(typeDefinition.ResolvedType))
     {
-      string typeName = TypeNameResolver.GetFullTypeName(typeDefinition);
+      string typeName = TypeNameResolver.GetGenericTypeName(typeDefinition);
       // GetType returns null when no type with this name is found in the loaded driver assembly,
       // and the members of that type are then skipped.
       this.DriverType = this.CodeGeneratorHost.ClrDriverAssembly.GetType(typeName);

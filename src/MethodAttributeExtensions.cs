@@ -98,7 +98,7 @@ internal static class MethodAttributeExtensions
                                  var definitionParameters = methodDef.Parameters.ToList();
                                  for (int index = 0; index < methodParameters.Length; ++index)
                                  {
-                                     if (!ParameterMatcher.IsMatch(definitionParameters[index], methodParameters[index]))
+                                     if (!ParameterMatcher.MatchesParameter(definitionParameters[index], methodParameters[index]))
                                      {
                                          return false;
                                      }

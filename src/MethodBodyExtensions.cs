@@ -20,7 +20,7 @@ internal static class MethodBodyExtensions
             Microsoft.Cci.MutableCodeModel.Operation op1 = ((Microsoft.Cci.MutableCodeModel.Operation)op);
             // Only a uint[] operand, as for a switch table, adds its entry count to the size; all
             // other operands pass 0.
-            totalSize += OperationSizeCalculator.GetByteSize(op1.OperationCode, (op1.Value != null && op1.Value is uint[]) ? ((uint[])(op1.Value)).Length : 0);
+            totalSize += OperationSizeCalculator.GetOperationSize(op1.OperationCode, (op1.Value != null && op1.Value is uint[]) ? ((uint[])(op1.Value)).Length : 0);
         }
 
         // return size

@@ -8,4 +8,9 @@ internal static class StringDecoder
 	{
 		return text;
 	}
+
+	internal static string a(string text)
+	{
+		return text;
+	}
 }

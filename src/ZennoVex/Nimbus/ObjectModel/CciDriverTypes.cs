@@ -1,0 +1,69 @@
+using System.Linq;
+using Microsoft.Cci;
+using Microsoft.Cci.Immutable;
+
+namespace ZennoVex.Nimbus.ObjectModel
+{
+    /// <summary>
+    /// The types of the driver runtime as the metadata host read them.
+    /// </summary>
+    internal class CciDriverTypes : PlatformType
+    {
+        private readonly ITypeDefinition accessor;
+        private readonly ITypeDefinition objectNode;
+        private readonly ITypeDefinition objectProxy;
+
+        internal CciDriverTypes(IMetadataHost host, IAssembly runtime)
+            : base(host)
+        {
+            this.NimbusMethodAttributeTypeDefinition = this.Find(runtime, "NimbusMethodAttribute");
+            this.NimbusPropertyAttributeTypeDefinition = this.Find(runtime, "NimbusPropertyAttribute");
+            this.NimbusEventAttributeTypeDefinition = this.Find(runtime, "NimbusEventAttribute");
+            this.accessor = this.Find(runtime, "IAccessor");
+            this.objectNode = this.Find(runtime, "IObjectNode");
+            this.objectProxy = this.Find(runtime, "IObjectProxy");
+        }
+
+        internal ITypeDefinition NimbusMethodAttributeTypeDefinition { get; private set; }
+
+        internal ITypeDefinition NimbusPropertyAttributeTypeDefinition { get; private set; }
+
+        internal ITypeDefinition NimbusEventAttributeTypeDefinition { get; private set; }
+
+        internal ITypeDefinition GetIAccessorType()
+        {
+            return this.accessor;
+        }
+
+        internal ITypeDefinition GetIObjectNodeType()
+        {
+            return this.objectNode;
+        }
+
+        internal ITypeDefinition GetIObjectProxyType()
+        {
+            return this.objectProxy;
+        }
+
+        /// <summary>A node or a proxy of the driver's objects.</summary>
+        internal bool IsDriverType(ITypeDefinition type)
+        {
+            return this.IsObjectNodeDriverType(type) || this.IsObjectProxyDriverType(type);
+        }
+
+        internal bool IsObjectNodeDriverType(ITypeDefinition type)
+        {
+            return type.Interfaces.Any(i => TypeHelper.TypesAreEquivalent(i, this.objectNode, false));
+        }
+
+        internal bool IsObjectProxyDriverType(ITypeDefinition type)
+        {
+            return type.Interfaces.Any(i => TypeHelper.TypesAreEquivalent(i, this.objectProxy, false));
+        }
+
+        private ITypeDefinition Find(IAssembly runtime, string name)
+        {
+            return CreateReference(runtime, "ZennoVex", "Nimbus", "Driver", name).ResolvedType;
+        }
+    }
+}
