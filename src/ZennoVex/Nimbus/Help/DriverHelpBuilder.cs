@@ -35,6 +35,14 @@ namespace ZennoVex.Nimbus.Help
                 new XElement("ul", versions.Where(v => v.Item2 != null).Select(v => new XElement("li", v.Item1 + " version " + v.Item2))));
         }
 
+        /// <summary>The topic of an enumeration: its summary and a table of its members, each given as name and description.</summary>
+        internal static HelpTopic CreateEnumTopic(string name, string summary, IEnumerable<string[]> members)
+        {
+            return new HelpTopic(name, name + " Enumeration",
+                new XElement("p", summary),
+                new XElement("table", members.Select(m => new XElement("tr", m.Select(cell => new XElement("td", cell))))));
+        }
+
         /// <summary>A table of parameters, each given as name, type, direction and description.</summary>
         internal static XElement CreateParameterTable(IEnumerable<string[]> parameters)
         {

@@ -23,9 +23,7 @@ namespace ZennoVex.Nimbus.Help
                 new XElement("p", c.HelpSummary),
                 new XElement("p", "Default interface: ", HelpTopic.Link(c.DefaultInterface.Name, c.DefaultInterface.Name)))));
             root.Children.AddRange(typeLib.Interfaces.Select(CreateInterfaceTopic));
-            root.Children.AddRange(typeLib.Enums.Select(e => new HelpTopic(e.Name, e.Name + " Enumeration",
-                new XElement("p", e.HelpSummary),
-                new XElement("table", e.Members.Select(m => new XElement("tr", new XElement("td", m.Name), new XElement("td", m.HelpSummary)))))));
+            root.Children.AddRange(typeLib.Enums.Select(e => CreateEnumTopic(e.Name, e.HelpSummary, e.Members.Select(m => new[] { m.Name, m.HelpSummary }))));
             Build(root, driver.IviCom.Version, driver.Vendor, template, outputFolder, help3OutputFolder, help3ContentFileBaseName, help3ContentWillBeSigned);
         }
 

@@ -23,9 +23,7 @@ namespace ZennoVex.Nimbus.Help
             root.Children.AddRange(assembly.Classes.Select(t => CreateTypeTopic(t, "Class")));
             root.Children.AddRange(assembly.Interfaces.Select(t => CreateTypeTopic(t, "Interface")));
             root.Children.AddRange(assembly.Structs.Select(t => CreateTypeTopic(t, "Structure")));
-            root.Children.AddRange(assembly.Enums.Select(e => new HelpTopic(e.NamespaceQualifiedName, e.NamespaceQualifiedName + " Enumeration",
-                new XElement("p", e.HelpSummary),
-                new XElement("table", e.Members.Select(m => new XElement("tr", new XElement("td", m.Name), new XElement("td", m.HelpSummary)))))));
+            root.Children.AddRange(assembly.Enums.Select(e => CreateEnumTopic(e.NamespaceQualifiedName, e.HelpSummary, e.Members.Select(m => new[] { m.Name, m.HelpSummary }))));
             root.Children.AddRange(assembly.Exceptions.Select(t => CreateTypeTopic(t, "Exception")));
             root.Children.AddRange(assembly.Delegates.Select(t => CreateTypeTopic(t, "Delegate")));
             Build(root, driver.IviNet.Version, driver.Vendor, template, outputFolder, help3OutputFolder, help3ContentFileBaseName, help3ContentWillBeSigned);
