@@ -74,7 +74,10 @@ namespace Microsoft.Cci
             return View(assembly, () => new AssemblyView(this, assembly));
         }
 
-        /// <summary>The view of a type: arrays as arrays, other specifications as their element type.</summary>
+        /// <summary>
+        /// The view of a type: arrays as arrays, generic instances with their arguments, other
+        /// specifications as their element type.
+        /// </summary>
         internal ITypeReference TypeView(TypeReference type)
         {
             if (type == null)
@@ -86,6 +89,12 @@ namespace Microsoft.Cci
             {
                 ITypeReference element = TypeView(array.ElementType);
                 return View(Tuple.Create(element, array.Rank), () => new ArrayTypeView(this, array, element));
+            }
+            var instance = type as GenericInstanceType;
+            if (instance != null)
+            {
+                List<ITypeReference> arguments = instance.GenericArguments.Select(TypeView).ToList();
+                return View(instance.FullName, () => new GenericTypeInstanceView(this, instance, arguments));
             }
             var specification = type as TypeSpecification;
             if (specification != null)

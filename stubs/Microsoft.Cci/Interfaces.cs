@@ -47,6 +47,8 @@ namespace Microsoft.Cci
     public interface ITypeDefinition : ITypeReference
     {
         IEnumerable<ITypeReference> Interfaces { get; }
+        IEnumerable<ITypeReference> BaseClasses { get; }
+        bool IsClass { get; }
         bool IsGeneric { get; }
         ushort GenericParameterCount { get; }
         IEnumerable<ITypeDefinitionMember> GetMembersNamed(IName name, bool ignoreCase);

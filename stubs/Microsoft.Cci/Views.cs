@@ -65,6 +65,17 @@ namespace Microsoft.Cci
             get { return Definition == null ? Enumerable.Empty<ITypeReference>() : Definition.Interfaces.Select(i => _host.TypeView(i.InterfaceType)); }
         }
 
+        public IEnumerable<ITypeReference> BaseClasses
+        {
+            get { return Definition == null || Definition.BaseType == null ? Enumerable.Empty<ITypeReference>() : new[] { _host.TypeView(Definition.BaseType) }; }
+        }
+
+        /// <summary>Neither an interface nor a value type.</summary>
+        public bool IsClass
+        {
+            get { return Definition != null && !Definition.IsInterface && !Definition.IsValueType; }
+        }
+
         public bool IsGeneric
         {
             get { return Reference.HasGenericParameters; }
@@ -113,6 +124,23 @@ namespace Microsoft.Cci
                 return ((TypeView)_host.TypeView(Reference.DeclaringType)).GetName(options) + separator + name;
             }
             return string.IsNullOrEmpty(Reference.Namespace) ? name : Reference.Namespace + "." + name;
+        }
+    }
+
+    /// <summary>An instance of a generic type, named with its type arguments.</summary>
+    internal class GenericTypeInstanceView : TypeView
+    {
+        private readonly List<ITypeReference> _arguments;
+
+        internal GenericTypeInstanceView(MetadataReaderHost host, GenericInstanceType instance, List<ITypeReference> arguments)
+            : base(host, instance, instance.ElementType.Resolve())
+        {
+            _arguments = arguments;
+        }
+
+        internal override string GetName(NameFormattingOptions options)
+        {
+            return base.GetName(options) + "<" + string.Join(", ", _arguments.Select(a => TypeHelper.GetTypeName(a, options))) + ">";
         }
     }
 

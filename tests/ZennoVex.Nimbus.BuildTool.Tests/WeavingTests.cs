@@ -82,7 +82,10 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "obj", "Tmp_ZennoVex.SampleDriver.exe")), File.ReadAllBytes(target));
             string[] output = TestBuildEngine.Run("mono", "\"" + target + "\"").Split('\n');
             Assert.Equal("  ClrGetModelMessageBox(\"SD100\") reached", output[0]);
-            Assert.Equal(new[] { "  ClrGetFamilyMessageBox(\"SD1000\") reached", "  ClrGetModelMessageBox(\"SD200\") reached", "Range = 10", "SelfTest() = True", "  ClrGetModelMessageBox(\"SD200\") reached" }, output.Skip(8).Take(5));
+            string family = "  ClrGetFamilyMessageBox(\"SD1000\") reached", sd100 = "  ClrGetModelMessageBox(\"SD100\") reached", sd200 = "  ClrGetModelMessageBox(\"SD200\") reached";
+            Assert.Equal(new[] { family, sd200, "Range = 10", "SelfTest() = True", sd200 }, output.Skip(8).Take(5));
+            // The second driver type, its event, a generic parameter and the derived driver type.
+            Assert.Equal(new[] { family, sd100, "Gain(1.5) = 3", sd200, "Total(1, 2, 3) = 6", family, sd200, "Triggered added", family, sd200, "Triggered removed", sd100, "Calibrate() done" }, output.Skip(14).Take(13));
         }
 
         [Fact]

@@ -1,22 +1,19 @@
-using System;
 using Microsoft.Cci;
 using Microsoft.Cci.MutableCodeModel;
 
 namespace ZennoVex.Nimbus.CodeGenerators
 {
     /// <summary>
-    /// Runs each driver method, property accessor and event accessor of the driver type (of every
-    /// driver type when none is given) through the code generator, which changes its body.
+    /// Runs each driver method, property accessor and event accessor of every driver type through
+    /// the code generator, which changes its body; the walk sets DriverType for each type.
     /// </summary>
     internal class DriverCodeWeaver : DriverMemberTraverser
     {
-        private readonly Type driverType;
         private readonly CodeGeneratorBase generator;
 
-        internal DriverCodeWeaver(CodeGeneratorHost codeGeneratorHost, Type driverType)
+        internal DriverCodeWeaver(CodeGeneratorHost codeGeneratorHost)
             : base(codeGeneratorHost)
         {
-            this.driverType = driverType;
             this.generator = new ModelRestrictionCodeGenerator(codeGeneratorHost);
         }
 
@@ -39,7 +36,7 @@ namespace ZennoVex.Nimbus.CodeGenerators
 
         private void Weave(IMethodReference accessor, ITypeDefinitionMember member)
         {
-            if (accessor == null || (this.driverType != null && this.DriverType != this.driverType))
+            if (accessor == null)
             {
                 return;
             }

@@ -34,13 +34,14 @@ namespace ZennoVex.Nimbus.ObjectModel
         }
 
         /// <summary>
-        /// A copy of the driver assembly, with its symbols, in which every driver member of the
-        /// driver type (of every driver type when it is null) has been woven.
+        /// A copy of the driver assembly, with its symbols, in which every driver member of every
+        /// driver type has been woven. The driver type that the collector's walk ended on is not
+        /// needed: the weaver's own walk sets each driver type in turn.
         /// </summary>
         internal IAssembly CreateTransformedAssembly(Type driverType)
         {
             IAssembly copy = new MetadataDeepCopier(this.MetadataHost, this.pdbReader).Copy(this.CciDriverAssembly);
-            new DriverCodeWeaver(this, driverType).Traverse(copy);
+            new DriverCodeWeaver(this).Traverse(copy);
             return copy;
         }
     }

@@ -45,20 +45,27 @@ namespace ZennoVex.Nimbus.ObjectModel
             return this.objectProxy;
         }
 
-        /// <summary>A node or a proxy of the driver's objects.</summary>
+        /// <summary>A class that is a node or a proxy of the driver's objects.</summary>
         internal bool IsDriverType(ITypeDefinition type)
         {
-            return this.IsObjectNodeDriverType(type) || this.IsObjectProxyDriverType(type);
+            return type.IsClass && (this.IsObjectNodeDriverType(type) || this.IsObjectProxyDriverType(type));
         }
 
         internal bool IsObjectNodeDriverType(ITypeDefinition type)
         {
-            return type.Interfaces.Any(i => TypeHelper.TypesAreEquivalent(i, this.objectNode, false));
+            return Implements(type, this.objectNode);
         }
 
         internal bool IsObjectProxyDriverType(ITypeDefinition type)
         {
-            return type.Interfaces.Any(i => TypeHelper.TypesAreEquivalent(i, this.objectProxy, false));
+            return Implements(type, this.objectProxy);
+        }
+
+        /// <summary>Whether the type or one of its base classes lists the interface.</summary>
+        private static bool Implements(ITypeDefinition type, ITypeDefinition @interface)
+        {
+            return type.Interfaces.Any(i => TypeHelper.TypesAreEquivalent(i, @interface, false))
+                || type.BaseClasses.Any(b => Implements(b.ResolvedType, @interface));
         }
 
         private ITypeDefinition Find(IAssembly runtime, string name)

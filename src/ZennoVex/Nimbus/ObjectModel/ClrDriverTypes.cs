@@ -19,6 +19,7 @@ namespace ZennoVex.Nimbus.ObjectModel
             Func<string, Type> type = name => runtime.GetType(RuntimeAssemblyName + "." + name, true);
             this.NimbusMethodAttribute = type("NimbusMethodAttribute");
             this.NimbusPropertyAttribute = type("NimbusPropertyAttribute");
+            this.NimbusEventAttribute = type("NimbusEventAttribute");
             this.IgnoreClrDriverAttribute = type("NimbusMemberAttribute");
             this.ModelsAttribute = type("ModelsAttribute");
             this.FamiliesAttribute = type("FamiliesAttribute");
@@ -32,6 +33,8 @@ namespace ZennoVex.Nimbus.ObjectModel
         internal Type NimbusMethodAttribute { get; private set; }
 
         internal Type NimbusPropertyAttribute { get; private set; }
+
+        internal Type NimbusEventAttribute { get; private set; }
 
         /// <summary>The attribute of driver members whose IgnoreClrDriver leaves a member unwoven.</summary>
         internal Type IgnoreClrDriverAttribute { get; private set; }
