@@ -66,7 +66,7 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             }
             string name, brand, version, detail, language;
             Assert.True(HelpViewerUtility.ParseHelp3MediaSource(Path.Combine(output, "Help3", "Driver.msha"), out name, out brand, out version, out detail, out language));
-            Assert.Equal(new[] { "SampleDriver", "ZennoVex", "1.2", "en-us" }, new[] { name, brand, version, language });
+            Assert.Equal(new[] { "SampleDriver", "ZennoVex Instruments", "1.2", "en-us" }, new[] { name, brand, version, language });
         }
 
         [Fact]
@@ -134,7 +134,7 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             Assert.True(again.Execute());
             File.Delete(Path.Combine(output, "Help2", "ISampleTrigger.htm"));
             Assert.False(new CompileHelp2x { BuildEngine = engine, HelpCollectionDefinitionPath = collection, IgnoreWarnings = "CS5001" }.Execute());
-            Assert.Equal(new object[] { "SampleDriver.HxF", "CS2001" }, new object[] { engine.Errors.Single().File, engine.Errors.Single().Code });
+            Assert.Equal(new object[] { "SampleDriver.HxF", "CS2001", "The file 'ISampleTrigger.htm' that the collection lists does not exist." }, new object[] { engine.Errors.Single().File, engine.Errors.Single().Code, engine.Errors.Single().Message });
             Assert.True(engine.Errors.Single().LineNumber > 1);
         }
 
@@ -156,11 +156,13 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             WithViewers(new[] { "v1.0" }, () =>
             {
                 Assert.True(merge(media));
+                Assert.True(merge(media));
                 Assert.False(merge(german));
             });
             WithViewers(new[] { "v2.0", "v2.1" }, () => Assert.False(merge(Path.Combine(dir, "missing.msha"))));
 
             Assert.True(File.Exists(Path.Combine(dir, "library", "SampleDriver", "Driver.mshc")));
+            Assert.Equal(new[] { "ZennoVex Instruments 2.5" }, File.ReadAllLines(Path.Combine(dir, "library", "SampleDriver", "books")));
             Assert.Contains("Microsoft Help Viewer was not found", engine.Errors[0].Message);
             Assert.Contains("is not supported for the language 'de-de'", engine.Errors[1].Message);
             Assert.Contains("failed with exit code '1'", engine.Errors[2].Message);

@@ -37,7 +37,7 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
 
             Assert.True(com.Execute() && net.Execute() && c.Execute(), engine.AllErrors);
 
-            Assert.Equal(new[] { "0x12", "ZennoVex", keyPair, token }, new[] { com.DriverTwoDigitVersionHex, com.DriverVendor, com.DriverKeyFilePathAbsolute, com.DriverPublicKeyToken });
+            Assert.Equal(new[] { "0x12", "ZennoVex Instruments", keyPair, token }, new[] { com.DriverTwoDigitVersionHex, com.DriverVendor, com.DriverKeyFilePathAbsolute, com.DriverPublicKeyToken });
             Assert.Equal(new[] { "0x25", publicKey, token }, new[] { net.DriverTwoDigitVersionHex, net.DriverKeyFilePathAbsolute, net.DriverPublicKeyToken });
             Assert.Equal(new[] { "0x10", "", "" }, new[] { c.DriverTwoDigitVersionHex, c.DriverKeyFilePathAbsolute, c.DriverPublicKeyToken });
         }

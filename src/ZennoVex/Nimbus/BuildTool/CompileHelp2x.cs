@@ -267,14 +267,13 @@ namespace ZennoVex.Nimbus.BuildTool
                             if (isError)
                             {
                                 // Forward slashes are turned into backslashes so the reported path
-                                // uses the Windows separator. The captured type text is passed as
-                                // the message.
-                                Log.LogError(string.Empty, code, string.Empty, file.Replace('/', '\\'), lineValue, columnValue, lineValue, columnValue, type);
+                                // uses the Windows separator.
+                                Log.LogError(string.Empty, code, string.Empty, file.Replace('/', '\\'), lineValue, columnValue, lineValue, columnValue, description);
                                 ErrorsLogged++;
                             }
                             else
                             {
-                                Log.LogWarning(string.Empty, code, string.Empty, file.Replace('/', '\\'), lineValue, columnValue, lineValue, columnValue, type);
+                                Log.LogWarning(string.Empty, code, string.Empty, file.Replace('/', '\\'), lineValue, columnValue, lineValue, columnValue, description);
                                 WarningsLogged++;
                             }
                             // This return keeps the short-form fallback below from logging the

@@ -79,7 +79,7 @@ namespace ZennoVex.Nimbus.BuildTool
                         }
 
                         // remove existing versions
-                        libraryManagerArguments = string.Format("/l* logs\\vs_msdn.log /r /p:\"{0}\" /ct:{1} /cv:{2}",
+                        libraryManagerArguments = string.Format("/l* logs\\vs_msdn.log /r /p:\"{0}\" /ct:\"{1}\" /cv:{2}",
                             name,
                             brand,
                             assemblyFileVersion);
