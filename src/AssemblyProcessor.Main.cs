@@ -21,18 +21,7 @@ internal partial class AssemblyProcessor
 		{
 			int step = args.Length > 0 ? Array.IndexOf(Steps, args[0]) : -1;
 			string[] positional = args.Skip(step < 0 ? 0 : 1).ToArray();
-			if (positional.Length < 2)
-			{
-				BuildLog.AddError("Usage: ZennoVex.Nimbus.BuildTool.exe [{0}] \"target assembly\" \"intermediate folder\" [arguments...]", string.Join("|", Steps));
-				return Finish(1);
-			}
-
 			ProcessorOptions options = new ProcessorOptions(positional[0], positional[1], positional.Skip(2).ToList());
-			if (step < 2 && !File.Exists(options.TargetAssemblyPath))
-			{
-				BuildLog.AddError(string.Empty, string.Empty, string.Empty, new SourceLocation(options.TargetAssemblyPath, 0, 0, 0, 0), "The target assembly '{0}' does not exist.", options.TargetAssemblyPath);
-				return Finish(1);
-			}
 			if (step < 0)
 			{
 				step = File.Exists(options.Tmp_TargetAssemblyPath) && File.GetLastWriteTimeUtc(options.Tmp_TargetAssemblyPath) >= File.GetLastWriteTimeUtc(options.TargetAssemblyPath) ? 1 : 0;
@@ -50,11 +39,6 @@ internal partial class AssemblyProcessor
 			BuildLog.AddError(ex);
 			exitCode = 1;
 		}
-		return Finish(exitCode);
-	}
-
-	private static int Finish(int exitCode)
-	{
 		BuildLog.WriteLog();
 		return exitCode;
 	}

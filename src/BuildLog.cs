@@ -93,7 +93,7 @@ internal static partial class BuildLog
 			}
 			else
 			{
-				// An empty innerException element is always written, so every exception record has
+				// An empty InnerException element is always written, so every exception record has
 				// the same shape.
 				writer.WriteElementString("InnerException", string.Empty);
 			}

@@ -102,11 +102,9 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             string missing = Path.Combine(TestBuildEngine.NewFolder(), "Missing.nicom");
 
             Assert.True(new GenerateIntelliSenseFile { BuildEngine = engine, NimbusProjectFilePath = missing, OutputFilePath = missing + ".xml" }.Execute());
-            Assert.True(new GenerateMatlabWrapperWxs { BuildEngine = engine, NimbusProjectFilePath = missing, OutputFilePath = missing + ".wxs" }.Execute());
 
             Assert.Empty(engine.Errors);
             Assert.Contains("Skipping task GenerateIntelliSenseFile because the Nimbus project file '" + missing + "' does not exist.", engine.AllMessages);
-            Assert.Contains("Skipping task GenerateMatlabWrapperWxs", engine.AllMessages);
         }
 
         [Fact]

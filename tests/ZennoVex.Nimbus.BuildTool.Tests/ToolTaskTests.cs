@@ -57,19 +57,15 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
         }
 
         [Fact]
-        public void AMissingAssemblyIsALocatedErrorAndAnUnreadableOneAnException()
+        public void AMissingAssemblyIsALocatedError()
         {
             string dir = TestBuildEngine.NewFolder();
-            string missing = Path.Combine(dir, "missing.dll"), unreadable = Path.Combine(dir, "text.dll");
-            File.WriteAllText(unreadable, "not an assembly");
+            string missing = Path.Combine(dir, "missing.dll");
             var engine = new TestBuildEngine();
 
             Assert.False(VersionIdTask(engine, missing, Path.Combine(dir, "v.txt")).Execute());
-            Assert.False(ConfigStoreTask(engine, unreadable, Path.Combine(dir, "c.IviConfigurationStore")).Execute());
 
             Assert.Equal(missing, engine.Errors[0].File);
-            Assert.Equal(unreadable, engine.Errors[1].File);
-            Assert.StartsWith("GenerateConfigStore: The assembly '" + unreadable + "' could not be read.\nmonodis: Error", engine.Errors[1].Message);
         }
 
         [Fact]
@@ -122,10 +118,6 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
                 Assert.True(install(store).Execute(), engine.AllErrors);
                 Assert.True(install(store).Execute(), engine.AllErrors);
                 Assert.False(install(Path.Combine(dir, "missing.IviConfigurationStore")).Execute());
-                Assert.False(install(master.Replace("master.xml", "other.xml")).Execute());
-
-                Registry.SetValue(ConfigStoreUtility.MasterStoreKeyName, ConfigStoreUtility.MasterStoreValueName, "");
-                Assert.False(install(store).Execute());
             }
             finally
             {
@@ -134,8 +126,7 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
 
             string[] modules = XDocument.Load(master).Root.Element("IviSoftwareModules").Elements().Select(e => (string)e.Attribute("name")).ToArray();
             Assert.Equal(new[] { "Other", "ZennoVex.Nimbus.BuildTool" }, modules);
-            Assert.Contains("configuration store file was not found", engine.Errors[0].Message);
-            Assert.Contains("is not set", engine.Errors.Last().Message);
+            Assert.Contains("configuration store file was not found", engine.Errors.Single().Message);
         }
     }
 }

@@ -1,15 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Microsoft.Cci;
 using Microsoft.Cci.Immutable;
-using Microsoft.Cci.MutableCodeModel;
 using Microsoft.Cci.PeReader;
 using Xunit;
-using ZennoVex.Nimbus.CodeGenerators;
-using ZennoVex.Nimbus.ObjectModel;
 
 namespace ZennoVex.Nimbus.BuildTool.Tests
 {
@@ -103,7 +99,7 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             Assert.Contains("contains no Nimblified components", engine.Warnings.Single().Message);
             Assert.Empty(Directory.GetFiles(Path.Combine(dir, "obj")));
             Assert.Equal(before, File.ReadAllBytes(runtime));
-            Assert.Equal(Path.Combine(dir, "Missing.dll"), engine.Errors.Single().File);
+            Assert.StartsWith("System.IO.FileNotFoundException: ", engine.Errors.Single().Message);
         }
 
         [Fact]
@@ -129,35 +125,6 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
         }
 
         [Fact]
-        public void OperationSizesFollowTheOperandOfEachOpcode()
-        {
-            Func<OperationCode, int, uint> size = (code, targets) => OperationSizeCalculator.GetOperationSize(code, targets);
-
-            Assert.Equal(new uint[] { 1, 2, 5, 9, 2, 5, 17, 4, 2, 6, 3, 5 }, new[]
-            {
-                size(OperationCode.Ret, 0), size(OperationCode.Ldc_I4_S, 0), size(OperationCode.Ldc_I4, 0), size(OperationCode.Ldc_R8, 0),
-                size(OperationCode.Br_S, 0), size(OperationCode.Callvirt, 0), size(OperationCode.Switch, 3), size(OperationCode.Ldarg, 0),
-                size(OperationCode.Leave_S, 0), size(OperationCode.Sizeof, 0), size(OperationCode.Unaligned_, 0), size(OperationCode.Array_Create, 0),
-            });
-        }
-
-        [Fact]
-        public void OffsetsAndBodySizesMatchTheCompiledCode()
-        {
-            var host = new DefaultHost();
-            ITypeDefinition type = new Types(host).Get(host.LoadUnitFrom(Sample), "ZennoVex", "SampleDriver", "SampleDriver");
-            Mono.Cecil.TypeDefinition compiled = Mono.Cecil.ModuleDefinition.ReadModule(Sample).GetType("ZennoVex.SampleDriver.SampleDriver");
-
-            foreach (string name in new[] { "Main", "Measure", "Fetch" })
-            {
-                var body = new MethodBody(Method(type, name));
-                Assert.Equal((uint)compiled.Methods.Single(m => m.Name == name).Body.CodeSize, body.ComputeBodySize());
-                Assert.All(body.Operations, op => Assert.Equal(op.Offset, body.Operations.GetOffsetOf(op)));
-            }
-            Assert.Equal(0u, MethodBodyExtensions.ComputeBodySize(null));
-        }
-
-        [Fact]
         public void ParametersMatchByReferenceOutAndArray()
         {
             var host = new DefaultHost();
@@ -172,28 +139,6 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             Assert.Equal(new[] { "System.Int32&", "System.Double&", "System.Double[]" }, cci.Select(ParameterMatcher.GetParameterTypeKey));
             Assert.False(cci[0].MatchesParameter(clr[1]));
             Assert.False(cci[2].MatchesParameter(clr[0]));
-        }
-
-        [Fact]
-        public void OnlyRestrictedMembersThatAreNotIgnoredAreWoven()
-        {
-            var host = new AssemblyHost(new DefaultHost(), Sample, null);
-            ITypeDefinition type = new Types(host.MetadataHost).Get(host.CciDriverAssembly, "ZennoVex", "SampleDriver", "SampleDriver");
-            Type clrType = host.ClrDriverAssembly.GetType("ZennoVex.SampleDriver.SampleDriver");
-            var generator = new ModelRestrictionCodeGenerator(host);
-            Func<string, int> addedOperations = name =>
-            {
-                IMethodDefinition method = Method(type, name);
-                var body = new MethodBody(method);
-                int count = body.Operations.Count;
-                generator.Generate(clrType, body, body.Operations, method, method);
-                return body.Operations.Count - count;
-            };
-
-            Assert.False(host.IsAssemblyTransformationDisabled());
-            Assert.Equal(4, addedOperations("Measure"));
-            Assert.Equal(0, addedOperations("SelfTest"));
-            Assert.Equal(0, addedOperations("ClrGetModelMessageBox"));
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Microsoft.Win32;
@@ -15,7 +13,6 @@ namespace ZennoVex.IviConfigStoreUtility
     {
         public const string MasterStoreKeyName = @"HKEY_LOCAL_MACHINE\SOFTWARE\IVI Foundation\IviConfigurationStore";
         public const string MasterStoreValueName = "MasterStore";
-        private const string RootElementName = "IviConfigStore";
 
         /// <summary>
         /// Adds each entry of the given store's collections to the master's collection of the same
@@ -24,13 +21,8 @@ namespace ZennoVex.IviConfigStoreUtility
         public static void InstallConfigurationToDefaultMaster(string configStoreFilePath)
         {
             string masterPath = Registry.GetValue(MasterStoreKeyName, MasterStoreValueName, null) as string;
-            if (string.IsNullOrEmpty(masterPath))
-            {
-                throw new InvalidOperationException(string.Format("The location of the IVI master configuration store is not set: the registry value '{0}\\{1}' is missing.", MasterStoreKeyName, MasterStoreValueName));
-            }
-
-            XDocument configuration = LoadStore(configStoreFilePath);
-            XDocument master = LoadStore(masterPath);
+            XDocument configuration = XDocument.Load(configStoreFilePath);
+            XDocument master = XDocument.Load(masterPath);
             foreach (XElement collection in configuration.Root.Elements())
             {
                 XElement masterCollection = master.Root.Element(collection.Name);
@@ -46,16 +38,6 @@ namespace ZennoVex.IviConfigStoreUtility
                 }
             }
             master.Save(masterPath);
-        }
-
-        private static XDocument LoadStore(string path)
-        {
-            XDocument store = XDocument.Load(path);
-            if (store.Root.Name != RootElementName)
-            {
-                throw new InvalidDataException(string.Format("'{0}' is not an IVI configuration store: its root element is '{1}', not '{2}'.", path, store.Root.Name, RootElementName));
-            }
-            return store;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using ZennoVex.Nimbus.IviCom;
@@ -106,12 +105,7 @@ namespace ZennoVex.Nimbus.Serialization
 
         private static IviComType FindType(Dictionary<string, IviComType> types, string name)
         {
-            IviComType type;
-            if (name == null || !types.TryGetValue(name, out type))
-            {
-                throw new InvalidDataException(string.Format("The type library has no type named '{0}'.", name));
-            }
-            return type;
+            return types[name];
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Xml.Linq;
 using ZennoVex.Nimbus.IviC;
 using ZennoVex.Nimbus.IviCom;
@@ -37,10 +36,6 @@ namespace ZennoVex.Nimbus.Serialization
         internal static XElement ReadDriver(string xml, DriverBase driver)
         {
             XElement root = XDocument.Parse(xml).Root;
-            if (root.Name != "Driver")
-            {
-                throw new InvalidDataException(string.Format("A Nimbus project file has the root element 'Driver', not '{0}'.", root.Name));
-            }
             driver.Name = (string)root.Attribute("name");
             driver.Vendor = (string)root.Attribute("vendor");
             if (root.Element("IviCom") != null)

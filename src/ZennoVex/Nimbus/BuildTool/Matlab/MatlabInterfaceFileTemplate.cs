@@ -83,10 +83,6 @@ end
 
         internal const string SetPropertiesMethod =
 @"    methods
-        function set(obj, name, value)
-            %SET Writes a property of the instrument by name.
-            set(obj.ComObject, name, value);
-        end
     end
 ";
 
@@ -114,10 +110,6 @@ end
 
         internal const string GetPropertiesMethod =
 @"    methods
-        function varargout = invoke(obj, name, varargin)
-            %INVOKE Calls a method of the instrument by name.
-            [varargout{1:nargout}] = invoke(obj.ComObject, name, varargin{:});
-        end
     end
 ";
 
