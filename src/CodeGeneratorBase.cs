@@ -68,7 +68,7 @@ internal abstract class CodeGeneratorBase
             }
             if (mwAttributes == null || mwAttributes.Count() == 0)
             {
-                return true;
+                return false;
             }
 
             AttributeArgumentReader mwAh;

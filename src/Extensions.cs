@@ -67,7 +67,7 @@ internal static class FileUtilities
 		if (commandLine.StartsWith(@"""", StringComparison.Ordinal) &&
 			commandLine.EndsWith(@"""", StringComparison.Ordinal))
 		{
-			commandLine = commandLine.Substring(1, commandLine.Length - 2);
+			commandLine = commandLine.Substring(1, Math.Max(commandLine.Length - 2, 0));
 		}
 
 		return commandLine;

@@ -32,8 +32,7 @@ internal static class StatusCodes
 		Writing = 3;
 		Finished = 4;
 		Failed = 5;
-		// Cancelled has the same value as Failed.
-		Cancelled = 5;
+		Cancelled = 6;
 	}
 
 	#endregion

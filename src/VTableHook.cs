@@ -334,7 +334,7 @@ internal static class ParameterMatcher
 	  {
 		if(isClrArray)
 		{
-		  matches=TypeNameResolver.IsSameTypeAs(arrayType.ElementType.ResolvedType,TypeNameResolver.GetInnermostElementType(parameterInfo.ParameterType));
+		  matches=TypeNameResolver.IsSameTypeAs(arrayType.ElementType.ResolvedType,parameterInfo.ParameterType.GetElementType());
 		}
 	  }
 	}
@@ -558,7 +558,7 @@ internal static class TypeNameResolver
 	  {
 		if(isClrArray)
 		{
-		  matches=IsSameTypeAs(arrayType.ElementType.ResolvedType,GetInnermostElementType(clrType));
+		  matches=IsSameTypeAs(arrayType.ElementType.ResolvedType,clrType.GetElementType());
 		}
 	  }
 	}

@@ -26,7 +26,11 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             var engine = new TestBuildEngine();
 
             Assert.True(new MakeCab { BuildEngine = engine, InputFilePath = input, OutputFilePath = output }.Execute(), engine.AllErrors);
+            Assert.Equal("driver.rc", TestBuildEngine.Run("gcab", "-t \"" + output + "\"").Trim());
 
+            // Paths passed in quotes, as the command line allows.
+            File.WriteAllText(output, "stale");
+            Assert.True(new MakeCab { BuildEngine = engine, InputFilePath = "\"" + input + "\"", OutputFilePath = "\"" + output + "\"" }.Execute(), engine.AllErrors);
             Assert.Equal("driver.rc", TestBuildEngine.Run("gcab", "-t \"" + output + "\"").Trim());
         }
 
@@ -81,8 +85,8 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             Assert.True(task.Execute(), engine.AllErrors);
 
             Assert.Equal(0, task.ExitCode);
-            Assert.Equal(new[] { "Names" }, task.PropertyValues.Select(i => i.ItemSpec).ToArray());
-            Assert.Equal("A+B", task.PropertyValues[0].GetMetadata("propertyValue"));
+            Assert.Equal(new[] { "Names", "Equation" }, task.PropertyValues.Select(i => i.ItemSpec).ToArray());
+            Assert.Equal(new[] { "A+B", "a=b" }, task.PropertyValues.Select(i => i.GetMetadata("propertyValue")).ToArray());
         }
 
         [Fact]

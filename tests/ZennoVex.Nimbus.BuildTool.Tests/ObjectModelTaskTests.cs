@@ -52,7 +52,7 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
 
             Assert.False(SetupTask(engine, ".nicom", "IviJava", missingKey).Execute());
             Assert.False(SetupTask(engine, ".nicom", "IviCom", missingKey).Execute());
-            Assert.True(missingProject.Execute());
+            Assert.False(missingProject.Execute());
 
             Assert.Contains("unrecognized driver type: IviJava", engine.Errors[0].Message);
             Assert.Contains("driver key file does not exist: " + missingKey, engine.Errors[1].Message);

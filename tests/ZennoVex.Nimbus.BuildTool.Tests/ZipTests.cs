@@ -60,5 +60,21 @@ namespace ZennoVex.Nimbus.BuildTool.Tests
             Assert.Contains("Failed to find the folder to zip", engine.AllErrors);
             Assert.False(File.Exists(Path.Combine(dir, "a.zip")));
         }
+
+        [Fact]
+        public void AnExistingOutputIsKeptWhenOverwritingIsOff()
+        {
+            string dir = TestBuildEngine.NewFolder();
+            string input = Path.Combine(dir, "notes.txt"), output = Path.Combine(dir, "old.zip");
+            File.WriteAllText(input, "notes");
+            File.WriteAllText(output, "old");
+            var engine = new TestBuildEngine();
+
+            Assert.False(new ZipFile { BuildEngine = engine, InputFilePath = input, OutputFilePath = output, OverwriteOutputFile = false }.Execute());
+            Assert.False(new ZipFolder { BuildEngine = engine, InputFolderPath = dir, OutputFilePath = output, OverwriteOutputFile = false }.Execute());
+
+            Assert.Equal("old", File.ReadAllText(output));
+            Assert.Equal(2, engine.Errors.Count(e => e.Message.Contains("already exists")));
+        }
     }
 }

@@ -73,10 +73,10 @@ namespace ZennoVex.Nimbus.BuildTool
 
 				foreach (string propertyLine in propertyLines.Where(l => !string.IsNullOrEmpty(l) && l.IndexOf('=') >= 0))
 				{
-					string[] splitted = propertyLine.Split('=');
+					// Only the first '=' splits, so a value may contain '='; for example "A=b=c"
+					// gives "A" and "b=c".
+					string[] splitted = propertyLine.Split(new[] { '=' }, 2);
 
-					// A line with more than one '=' is dropped, so values that contain '=' are
-					// lost. For example "A=b=c" splits into three parts.
 					if (splitted.Length != 2)
 						continue;
 
@@ -99,9 +99,9 @@ namespace ZennoVex.Nimbus.BuildTool
 
 				success = true;
 			}
-			catch 
+			catch (Exception exception)
 			{
-				// Ignore exceptions
+				base.Log.LogErrorFromException(exception);
 			}
 			finally
 			{

@@ -21,7 +21,7 @@ namespace ZennoVex.Nimbus.BuildTool
         /// </summary>
         protected override bool InternalExecute()
         {
-            Log.LogMessage(MessageImportance.High, Resources.Generating_Visual_Studio_Intellisense_file___0___);
+            Log.LogMessage(MessageImportance.High, Resources.Generating_Visual_Studio_Intellisense_file___0___, OutputFilePath);
             if (DriverKind == DriverKind.IviCom) return GenerateIviComIntelliSenseFile();
             if (DriverKind == DriverKind.IviNet) return GenerateIviNetIntelliSenseFile();
             throw new InvalidOperationException(

@@ -45,19 +45,18 @@ namespace ZennoVex.Nimbus.BuildTool
         {
             try
             {
-                // These checks use the raw paths, quotes included, while the command line uses the
-                // stripped ones.
-                if (!File.Exists(InputFilePath))
+                // These checks strip surrounding quotes, as the command line does.
+                if (!File.Exists(FileUtilities.RemoveSurroundingMarks(InputFilePath)))
                 {
                     Log.LogError(" Make cab input file does not exist : {0}", InputFilePath);
                     return false;
                 }
 
-                if (File.Exists(OutputFilePath))
+                if (File.Exists(FileUtilities.RemoveSurroundingMarks(OutputFilePath)))
                 {
                     // An old output is deleted so a failed run cannot leave a stale cabinet that
                     // looks current.
-                    File.Delete(OutputFilePath);
+                    File.Delete(FileUtilities.RemoveSurroundingMarks(OutputFilePath));
                 }
 
                 ProcessStartInfo startInfo = new ProcessStartInfo()

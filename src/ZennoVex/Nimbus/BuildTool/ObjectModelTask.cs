@@ -31,9 +31,9 @@ namespace ZennoVex.Nimbus.BuildTool
             set
             {
 
-                // Kind is taken from the untrimmed value, so trailing spaces make the extension
-                // lookup fail and throw here, when the property is set.
-                DriverKind = GetDriverKind(value);
+                // Kind is taken from the trimmed value; an unknown extension throws here, when the
+                // property is set.
+                DriverKind = GetDriverKind(value.Trim());
                 _nimbusProjectFilePath = value.Trim();
                 // A new Lazy on every assignment, so setting the path again discards any driver
                 // loaded from the earlier path.
@@ -61,9 +61,8 @@ namespace ZennoVex.Nimbus.BuildTool
                 {
                     Log.LogMessage(MessageImportance.High, Resources.SkippingTask_0_BecauseTheNimbusProjectFilePath_1_DoesNotExist, GetType().Name, NimbusProjectFilePath);
                 }
-                // Returns true even after logging an error, so the result alone does not show the
-                // failure; MSBuild still sees the logged error.
-                return true;
+                // Fails only after logging an error; a skipped task succeeds.
+                return !AlwaysErrorIfNimbusProjectFileDoesNotExist;
             }
             return InternalExecute();
         }

@@ -53,8 +53,12 @@ namespace ZennoVex.Nimbus.BuildTool
                     return false;
                 }
 
-                // When overwriting is turned off and the output already exists, the delete is
-                // skipped and Save below writes to that path anyway.
+                if (!OverwriteOutputFile && File.Exists(OutputFilePath))
+                {
+                    Log.LogError("The zip file '{0}' already exists and OverwriteOutputFile is false.", OutputFilePath);
+                    return false;
+                }
+
                 if (OverwriteOutputFile && File.Exists(OutputFilePath))
                 {
                     File.Delete(OutputFilePath);

@@ -64,6 +64,12 @@ namespace ZennoVex.Nimbus.BuildTool
                     return false;
                 }
 
+                if (!OverwriteOutputFile && File.Exists(OutputFilePath))
+                {
+                    Log.LogError("The zip file '{0}' already exists and OverwriteOutputFile is false.", OutputFilePath);
+                    return false;
+                }
+
                 if (OverwriteOutputFile && File.Exists(OutputFilePath))
                 {
                     File.Delete(OutputFilePath);
