@@ -47,6 +47,7 @@ internal partial class AssemblyProcessor
 		}
 
 		//load assemblies
+		using (host)
 		using (pdbReader)
 		{
 			AssemblyHost bifArgs = new AssemblyHost(host, args.TargetAssemblyPath, pdbReader);

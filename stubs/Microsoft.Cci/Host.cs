@@ -9,7 +9,7 @@ using Microsoft.Cci.MutableCodeModel;
 
 namespace Microsoft.Cci
 {
-    public abstract class MetadataReaderHost : IMetadataHost
+    public abstract class MetadataReaderHost : IMetadataHost, IDisposable
     {
         private readonly Dictionary<object, object> _views = new Dictionary<object, object>();
         private readonly Dictionary<object, uint> _keys = new Dictionary<object, uint>();
@@ -44,6 +44,12 @@ namespace Microsoft.Cci
             }
             AssemblyDefinition assembly = AssemblyDefinition.ReadAssembly(location, new ReaderParameters { AssemblyResolver = Resolver, InMemory = true });
             return AssemblyView(Resolver.Register(assembly));
+        }
+
+        /// <summary>Closes the assemblies that the resolver has read from their files.</summary>
+        public void Dispose()
+        {
+            Resolver.Dispose();
         }
 
         /// <summary>A number of its own for each definition.</summary>

@@ -56,14 +56,16 @@ namespace ZennoVex.Nimbus.BuildTool
 				};
 
 				// Start
-				System.Diagnostics.Process process = System.Diagnostics.Process.Start(psi);
-				// Standard output is drained before waiting, so a full pipe cannot block the child
-				// while it is being waited on.
-				process.StandardOutput.ReadToEnd();
-				process.WaitForExit();
+				using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(psi))
+				{
+					// Standard output is drained before waiting, so a full pipe cannot block the child
+					// while it is being waited on.
+					process.StandardOutput.ReadToEnd();
+					process.WaitForExit();
 
-				// Store results
-				this.ExitCode = process.ExitCode;
+					// Store results
+					this.ExitCode = process.ExitCode;
+				}
 
 				// Values come from the file, not from standard output; the captured output is
 				// discarded.
