@@ -7,13 +7,12 @@ using System.Reflection;
 /// </summary>
 internal static class AssemblyInspector
 {
-  private static string StartupDirectory { get; set; }
+  private static string StartupAssemblyPath { get; set; }
 
   static AssemblyInspector()
   {
-    // This holds the full path of this tool's assembly file, not a directory; the directory is
-    // taken from it where the domain is created.
-    StartupDirectory = typeof(AssemblyInspector).Assembly.Location;
+    // The directory is taken from this path where the domain is created.
+    StartupAssemblyPath = typeof(AssemblyInspector).Assembly.Location;
   }
 
   /// <summary>
@@ -39,13 +38,13 @@ internal static class AssemblyInspector
     }
     // The new domain's base directory is this tool's folder, so dependencies of the tool resolve
     // there.
-    AppDomain appDomain = AppDomain.CreateDomain("NimbusBuildTool", null, System.IO.Path.GetDirectoryName(StartupDirectory), string.Empty, false);
+    AppDomain appDomain = AppDomain.CreateDomain("NimbusBuildTool", null, System.IO.Path.GetDirectoryName(StartupAssemblyPath), string.Empty, false);
     try
     {
-      var thisType = typeof(RemoteInvoker);
+      var invokerType = typeof(RemoteInvoker);
 
       // The instance is created from the assembly file, not loaded from a byte stream.
-      var remoteInvoker = (RemoteInvoker)appDomain.CreateInstanceFromAndUnwrap(thisType.Assembly.Location, thisType.FullName);
+      var remoteInvoker = (RemoteInvoker)appDomain.CreateInstanceFromAndUnwrap(invokerType.Assembly.Location, invokerType.FullName);
       return remoteInvoker.Invoke(assemblyPath, function, parameter, loadFull);
     }
     finally

@@ -50,18 +50,18 @@ internal partial class AssemblyProcessor
 		using (host)
 		using (pdbReader)
 		{
-			AssemblyHost bifArgs = new AssemblyHost(host, args.TargetAssemblyPath, pdbReader);
+			AssemblyHost assemblyHost = new AssemblyHost(host, args.TargetAssemblyPath, pdbReader);
 
 			// When transformation is disabled, no temporary files are written, so
 			// enableAssemblyImpl finds nothing to copy.
-			if (!bifArgs.IsAssemblyTransformationDisabled())
+			if (!assemblyHost.IsAssemblyTransformationDisabled())
 			{
-				AttributeCollector traverser = new AttributeCollector(bifArgs);
+				AttributeCollector traverser = new AttributeCollector(assemblyHost);
 				// The traversal has to finish before CreateTransformedAssembly, because it
 				// supplies DriverType.
-				traverser.Traverse(bifArgs.CciDriverAssembly);
+				traverser.Traverse(assemblyHost.CciDriverAssembly);
 
-				IAssembly transformedAssembly = bifArgs.CreateTransformedAssembly(traverser.DriverType);
+				IAssembly transformedAssembly = assemblyHost.CreateTransformedAssembly(traverser.DriverType);
 
 				using (FileStream assemblyStream = File.Create(args.Tmp_TargetAssemblyPath))
 				{

@@ -16,8 +16,8 @@ internal abstract class CodeGeneratorBase
     private ITypeDefinition targetClassOrAccessorType;
     protected ITypeDefinition TargetClassOrAccessorType { get => targetClassOrAccessorType; private set => targetClassOrAccessorType = value; }
 
-    private IMethodDefinition targetHooklessEventHandleMethodType;
-    protected IMethodDefinition TargetHooklessEventHandleMethodType { get => targetHooklessEventHandleMethodType; private set => targetHooklessEventHandleMethodType = value; }
+    private IMethodDefinition targetHooklessEventHandleMethod;
+    protected IMethodDefinition TargetHooklessEventHandleMethod { get => targetHooklessEventHandleMethod; private set => targetHooklessEventHandleMethod = value; }
 
     #endregion
 
@@ -27,8 +27,8 @@ internal abstract class CodeGeneratorBase
     {
         CodeGeneratorHost = codeGeneratorHost;
 
-        TargetClassOrAccessorType = codeGeneratorHost.MsCorLib.FindFirstRequiredTypeInHierarchy("System", "Object").ResolvedType;
-        TargetHooklessEventHandleMethodType = TypeHelper.GetMethod(TargetClassOrAccessorType, codeGeneratorHost.MetadataHost.NameTable.GetNameFor("ClrHandleHooklessEvent"));
+        TargetClassOrAccessorType = codeGeneratorHost.MsCorLib.CreateCoreReference("System", "Object").ResolvedType;
+        TargetHooklessEventHandleMethod = TypeHelper.GetMethod(TargetClassOrAccessorType, codeGeneratorHost.MetadataHost.NameTable.GetNameFor("ClrHandleHooklessEvent"));
     }
 
     internal void Generate(Type clrDriverType, MethodBody methodBody, List<IOperation> operations, IMethodDefinition method, ITypeDefinitionMember memberDef)
@@ -50,33 +50,33 @@ internal abstract class CodeGeneratorBase
     {
         try
         {
-            IEnumerable<Attribute> mwAttributes = null;
+            IEnumerable<Attribute> attributes = null;
 
             PropertyDefinition propertyDef = memberDef as PropertyDefinition;
             EventDefinition eventDef = memberDef as EventDefinition;
             if (propertyDef != null)
             {
-                mwAttributes = PropertyAttributeReader.CreateAttributeEnumerable(propertyDef, clrDriverType, CodeGeneratorHost.ClrDriverTypes.IgnoreClrDriverAttribute, true);
+                attributes = PropertyAttributeReader.CreateAttributeEnumerable(propertyDef, clrDriverType, CodeGeneratorHost.ClrDriverTypes.IgnoreClrDriverAttribute, true);
             }
             else if (eventDef != null)
             {
-                mwAttributes = EventAttributeExtensions.GetEventAttributes(eventDef, clrDriverType, CodeGeneratorHost.ClrDriverTypes.IgnoreClrDriverAttribute, true);
+                attributes = EventAttributeExtensions.GetEventAttributes(eventDef, clrDriverType, CodeGeneratorHost.ClrDriverTypes.IgnoreClrDriverAttribute, true);
             }
             else
             {
-                mwAttributes = MethodAttributeExtensions.GetMethodAttributes(method, clrDriverType, CodeGeneratorHost.ClrDriverTypes.IgnoreClrDriverAttribute, true);
+                attributes = MethodAttributeExtensions.GetMethodAttributes(method, clrDriverType, CodeGeneratorHost.ClrDriverTypes.IgnoreClrDriverAttribute, true);
             }
-            if (mwAttributes == null || mwAttributes.Count() == 0)
+            if (attributes == null || attributes.Count() == 0)
             {
                 return false;
             }
 
-            AttributeArgumentReader mwAh;
+            AttributeArgumentReader reader;
 
-            foreach (Attribute attribute in mwAttributes)
+            foreach (Attribute attribute in attributes)
             {
-                mwAh = new AttributeArgumentReader(attribute);
-                if (mwAh.GetValue<bool>("IgnoreClrDriver"))
+                reader = new AttributeArgumentReader(attribute);
+                if (reader.GetValue<bool>("IgnoreClrDriver"))
                 {
                     return true;
                 }

@@ -10,36 +10,36 @@ internal abstract class DriverAwareCodeGenerator : CodeGeneratorBase
 {
     #region fields & properties
 
-    private ClrDriverInfo nimbusTypes;
-    private ClrDriverInfo NimbusTypes { get => nimbusTypes; set => nimbusTypes = value; }
+    private ClrDriverInfo driverInfo;
+    private ClrDriverInfo DriverInfo { get => driverInfo; set => driverInfo = value; }
 
     #endregion
 
     internal DriverAwareCodeGenerator(CodeGeneratorHost codeGeneratorHost) 
         : base(codeGeneratorHost)
     {
-        NimbusTypes = new ClrDriverInfo(codeGeneratorHost.ClrDriverAssembly, codeGeneratorHost.ClrDriverTypes.ModelsAttribute, codeGeneratorHost.ClrDriverTypes.FamiliesAttribute);
+        DriverInfo = new ClrDriverInfo(codeGeneratorHost.ClrDriverAssembly, codeGeneratorHost.ClrDriverTypes.ModelsAttribute, codeGeneratorHost.ClrDriverTypes.FamiliesAttribute);
     }
 
-    protected bool ContainsPrimaryName(string attributeName)
+    protected bool ContainsModelName(string modelOrFamily)
     {
-        return NimbusTypes.ModelAttributes.Contains(attributeName);
+        return DriverInfo.ModelNames.Contains(modelOrFamily);
     }
 
-    protected bool ContainsSecondaryName(string attributeName)
+    protected bool ContainsFamilyName(string modelOrFamily)
     {
-        return NimbusTypes.FamilyAttributes.Contains(attributeName);
+        return DriverInfo.FamilyNames.Contains(modelOrFamily);
     }
 
-    protected IMethodDefinition FindStringOverload(IMethodDefinition method, string attributeName)
+    protected IMethodDefinition FindStringOverload(IMethodDefinition method, string modelOrFamily)
     {
         ITypeDefinition targetType = ResolveDriverType(method.ContainingTypeDefinition.ResolvedType);
 
-        if (ContainsSecondaryName(attributeName))
+        if (ContainsFamilyName(modelOrFamily))
         {
             return TypeHelper.GetMethod(targetType, CodeGeneratorHost.MetadataHost.NameTable.GetNameFor("ClrGetFamilyMessageBox"), CodeGeneratorHost.MsCorLib.SystemString);
         }
-        if (ContainsPrimaryName(attributeName))
+        if (ContainsModelName(modelOrFamily))
         {
             return TypeHelper.GetMethod(targetType, CodeGeneratorHost.MetadataHost.NameTable.GetNameFor("ClrGetModelMessageBox"), CodeGeneratorHost.MsCorLib.SystemString);
         }
@@ -53,27 +53,27 @@ internal abstract class DriverAwareCodeGenerator : CodeGeneratorBase
         List<T> entriesForSpecificModel = new List<T>();
         List<T> entriesForOther = new List<T>();
 
-        AttributeArgumentReader mwAh;
-        string[] family;
-        foreach (Attribute mwAttribute in PropertyAttributeReader.GetAttributes(propertyDef, clrDriverType, attributeType))
+        AttributeArgumentReader reader;
+        string[] families;
+        foreach (Attribute attribute in PropertyAttributeReader.GetAttributes(propertyDef, clrDriverType, attributeType))
         {
-            mwAh = new AttributeArgumentReader(mwAttribute);
-            family = mwAh.GetValue<string[]>("Families");
-            if (family.Length == 0)
+            reader = new AttributeArgumentReader(attribute);
+            families = reader.GetValue<string[]>("Families");
+            if (families.Length == 0)
             {
-                entriesForOther.Add(createInstance(string.Empty, mwAh));
+                entriesForOther.Add(createInstance(string.Empty, reader));
                 continue;
             }
 
-            foreach (var f in family)
+            foreach (var modelOrFamily in families)
             {
-                if (ContainsSecondaryName(f))
+                if (ContainsFamilyName(modelOrFamily))
                 {
-                    entriesForSpecificFamily.Add(createInstance(f, mwAh));
+                    entriesForSpecificFamily.Add(createInstance(modelOrFamily, reader));
                 }
-                else if (ContainsPrimaryName(f))
+                else if (ContainsModelName(modelOrFamily))
                 {
-                    entriesForSpecificModel.Add(createInstance(f, mwAh));
+                    entriesForSpecificModel.Add(createInstance(modelOrFamily, reader));
                 }
             }
         }

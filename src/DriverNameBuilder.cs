@@ -81,8 +81,8 @@ class DriverNameBuilder
         // check IIviDriver
         IviNetInterface interfaceType = implementedInterfaces[0];
 
-        IviNetClass member_impl = member.ParentType as IviNetClass;
-        if (member_impl != null && member_impl.IsDriverNode)
+        IviNetClass parentClass = member.ParentType as IviNetClass;
+        if (parentClass != null && parentClass.IsDriverNode)
         {
             // Members of a driver-node class that implement the root interface or IIviDriver are
             // never reported as interface implementations.

@@ -47,14 +47,14 @@ internal static class EventAttributeExtensions
     internal static IEnumerable<Attribute> GetEventAttributes(this IEventDefinition eventDef, Type containingCLRType, Type CLRAttributeType, bool inherit)
     {
         // All four flags so private, public, static and instance events are all found by name.
-        const BindingFlags PRIV_AND_STATIC = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance;
+        const BindingFlags INSTANCE_STATIC_PUBLIC_AND_NONPUBLIC = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance;
 
         // GetEvent returns null when no event of that name exists, and the loop below then throws
         // NullReferenceException on first enumeration.
-        System.Reflection.EventInfo CLR_eventDefault = containingCLRType.GetEvent(eventDef.Name.Value, PRIV_AND_STATIC);
+        System.Reflection.EventInfo clrEvent = containingCLRType.GetEvent(eventDef.Name.Value, INSTANCE_STATIC_PUBLIC_AND_NONPUBLIC);
         // Being an iterator, this lookup runs only when the caller enumerates; GetEventAttribute
         // enumerates at once through FirstOrDefault.
-        foreach (Attribute attr in CLR_eventDefault.GetCustomAttributes(CLRAttributeType, inherit))
+        foreach (Attribute attr in clrEvent.GetCustomAttributes(CLRAttributeType, inherit))
         {
             yield return attr;
         }

@@ -10,7 +10,7 @@ using ZennoVex.Nimbus.IviNet;
 internal class IviNetXmlExporter
 {
   IviNetDriver driver;
-  DriverNameBuilder msig;
+  DriverNameBuilder nameBuilder;
 
   public IviNetXmlExporter(IviNetDriver driver)
   {
@@ -19,7 +19,7 @@ internal class IviNetXmlExporter
       throw new ArgumentNullException("driver");
     }
     this.driver = driver;
-    this.msig = new DriverNameBuilder(driver);
+    this.nameBuilder = new DriverNameBuilder(driver);
   }
 
   /// <summary>
@@ -164,7 +164,7 @@ internal class IviNetXmlExporter
     // The member ID joins the built member name and parameter list, for example
     // "M:Ns.Type.Method(System.Int32)", so it must match the form the compiler uses for
     // documentation IDs.
-    this.WriteStartMember(xw, 'M', this.msig.BuildMemberName(method) + this.msig.BuildParameterList(method), method.HelpSummary);
+    this.WriteStartMember(xw, 'M', this.nameBuilder.BuildMemberName(method) + this.nameBuilder.BuildParameterList(method), method.HelpSummary);
     foreach (var param in method.Parameters)
     {
       this.WriteMember(xw, param);
@@ -182,7 +182,7 @@ internal class IviNetXmlExporter
   {
     // Properties use the parameter clause and not the parameter list, so indexers keep their
     // parameters and plain properties get no parentheses.
-    this.WriteStartMember(xw, 'P', this.msig.BuildMemberName(property) + this.msig.BuildParameterClause(property), property.HelpSummary);
+    this.WriteStartMember(xw, 'P', this.nameBuilder.BuildMemberName(property) + this.nameBuilder.BuildParameterClause(property), property.HelpSummary);
     foreach (var param in property.Parameters)
     {
       this.WriteMember(xw, param);
@@ -192,7 +192,7 @@ internal class IviNetXmlExporter
 
   void WriteMember(XmlWriter xw, IviNetEvent evt)
   {
-    this.WriteEmptyMember(xw, 'E', this.msig.BuildMemberName(evt), evt.HelpSummary);
+    this.WriteEmptyMember(xw, 'E', this.nameBuilder.BuildMemberName(evt), evt.HelpSummary);
   }
 
   void WriteMember(XmlWriter xw, IviNetParameter param)

@@ -51,10 +51,10 @@ internal static class MethodAttributeExtensions
     {
         // Unlike the event path, a method with no match yields an empty sequence instead of
         // throwing.
-        System.Reflection.MethodInfo CLR_methodDefault = methodDef.FindMatchingMethod(containingCLRType);
-        if (CLR_methodDefault != null)
+        System.Reflection.MethodInfo clrMethod = methodDef.FindMatchingMethod(containingCLRType);
+        if (clrMethod != null)
         {
-            foreach (Attribute attr in CLR_methodDefault.GetCustomAttributes(CLRAttributeType, inherit))
+            foreach (Attribute attr in clrMethod.GetCustomAttributes(CLRAttributeType, inherit))
             {
                 yield return attr;
             }
@@ -122,10 +122,10 @@ internal static class MethodAttributeExtensions
     internal static bool OverridesExplicitly(this IMethodDefinition implementingMethod, IMethodDefinition declaringMethod)
     {
         // Continue to check each overridden method sequence until one returns true
-        uint overridingKey = declaringMethod.ResolvedMethod.InternedKey;
+        uint declaringKey = declaringMethod.ResolvedMethod.InternedKey;
         foreach (IMethodReference methodReference in MemberHelper.GetExplicitlyOverriddenMethods(implementingMethod))
         {
-            if (methodReference.ResolvedMethod.InternedKey == overridingKey)
+            if (methodReference.ResolvedMethod.InternedKey == declaringKey)
             {
                 return true;
             }
@@ -144,12 +144,12 @@ internal static class MethodAttributeExtensions
     internal static bool ImplementsImplicitly(this IMethodDefinition implementingMethod, IMethodDefinition declaringMethod)
     {
         // Continue to check each implemented method sequence until one returns true
-        uint implementingKey = declaringMethod.ResolvedMethod.InternedKey;
+        uint declaringKey = declaringMethod.ResolvedMethod.InternedKey;
         // Each item is cast to IMethodDefinition by foreach; a sequence item of another type
         // throws InvalidCastException.
         foreach (IMethodDefinition methodReference in MemberHelper.GetImplicitlyImplementedInterfaceMethods(implementingMethod))
         {
-            if (methodReference.ResolvedMethod.InternedKey == implementingKey)
+            if (methodReference.ResolvedMethod.InternedKey == declaringKey)
             {
                 return true;
             }

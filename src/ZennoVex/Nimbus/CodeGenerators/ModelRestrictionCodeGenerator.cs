@@ -30,7 +30,7 @@ namespace ZennoVex.Nimbus.CodeGenerators
                     ? EventAttributeExtensions.GetEventAttributes(@event, clrDriverType, types.NimbusEventAttribute)
                     : MethodAttributeExtensions.GetMethodAttributes(method, clrDriverType, types.NimbusMethodAttribute))
                     .SelectMany(attribute => new AttributeArgumentReader(attribute).GetValue<string[]>("Families"))
-                    .OrderBy(name => this.ContainsSecondaryName(name) ? 0 : 1).ToList(); // families first, as for properties
+                    .OrderBy(name => this.ContainsFamilyName(name) ? 0 : 1).ToList(); // families first, as for properties
 
             foreach (string name in restrictions)
             {

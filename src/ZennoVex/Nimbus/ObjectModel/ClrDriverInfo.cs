@@ -12,13 +12,13 @@ namespace ZennoVex.Nimbus.ObjectModel
     {
         internal ClrDriverInfo(Assembly clrDriverAssembly, Type modelsAttribute, Type familiesAttribute)
         {
-            this.ModelAttributes = GetNames(clrDriverAssembly, modelsAttribute);
-            this.FamilyAttributes = GetNames(clrDriverAssembly, familiesAttribute);
+            this.ModelNames = GetNames(clrDriverAssembly, modelsAttribute);
+            this.FamilyNames = GetNames(clrDriverAssembly, familiesAttribute);
         }
 
-        internal List<string> ModelAttributes { get; private set; }
+        internal List<string> ModelNames { get; private set; }
 
-        internal List<string> FamilyAttributes { get; private set; }
+        internal List<string> FamilyNames { get; private set; }
 
         private static List<string> GetNames(Assembly assembly, Type attributeType)
         {

@@ -21,7 +21,7 @@ namespace ZennoVex.Nimbus.ObjectModel
         /// A type of the core assembly by its namespace and name, such as System.Object, the root
         /// of every type hierarchy.
         /// </summary>
-        internal INamespaceTypeReference FindFirstRequiredTypeInHierarchy(string namespaceName, string typeName)
+        internal INamespaceTypeReference CreateCoreReference(string namespaceName, string typeName)
         {
             return this.factory.CreateCoreReference(namespaceName, typeName);
         }
