@@ -109,8 +109,7 @@ internal static class MethodAttributeExtensions
 
         // With overloads that ParameterMatcher cannot tell apart, the first method GetMethods
         // returns wins.
-        System.Reflection.MethodInfo result2 = result.FirstOrDefault();
-        return result2;
+        return result.FirstOrDefault();
     }
 
     /// <summary>

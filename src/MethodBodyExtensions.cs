@@ -17,10 +17,9 @@ internal static class MethodBodyExtensions
 
         foreach (var op in methodBody.Operations)
         {
-            Microsoft.Cci.MutableCodeModel.Operation op1 = ((Microsoft.Cci.MutableCodeModel.Operation)op);
             // Only a uint[] operand, as for a switch table, adds its entry count to the size; all
             // other operands pass 0.
-            totalSize += OperationSizeCalculator.GetOperationSize(op1.OperationCode, (op1.Value != null && op1.Value is uint[]) ? ((uint[])(op1.Value)).Length : 0);
+            totalSize += OperationSizeCalculator.GetOperationSize(op.OperationCode, op.Value is uint[] ? ((uint[])op.Value).Length : 0);
         }
 
         // return size

@@ -58,9 +58,9 @@ internal static class OperationSizeCalculator
 	  }
 	  // The numeric ranges split the single-byte opcodes so each switch lists only the codes that
 	  // can fall inside it; opcodes not listed carry no operand.
-	  if((int)code<=194)
+	  if(code<=OperationCode.Refanyval)
 	  {
-		if((int)code<=143)
+		if(code<=OperationCode.Ldelema)
 		{
 		  switch(code)
 		  {
@@ -166,7 +166,7 @@ internal static class OperationSizeCalculator
 		  }
 		}
 	  }
-	  else if((int)code<=208)
+	  else if(code<=OperationCode.Ldtoken)
 	  {
 		switch(code)
 		{
@@ -365,7 +365,7 @@ internal static class PropertyAttributeReader
 
   internal static Attribute GetAttribute(this IPropertyDefinition propertyDef,Type containingCLRType,Type clrAttributeType,bool inherit)
   {
-	return CreateAttributeEnumerable(propertyDef,containingCLRType,clrAttributeType,inherit).FirstOrDefault<Attribute>();
+	return CreateAttributeEnumerable(propertyDef,containingCLRType,clrAttributeType,inherit).FirstOrDefault();
   }
 
   internal static IEnumerable<Attribute> GetAttributes(this IPropertyDefinition propertyDef,Type containingCLRType,Type clrAttributeType)
@@ -415,8 +415,7 @@ internal static class PropertyAttributeReader
 	  }
 	  return false;
 	});
-	var propertyInfo=candidates.FirstOrDefault();
-	return propertyInfo;
+	return candidates.FirstOrDefault();
   }
 
   /// <summary>

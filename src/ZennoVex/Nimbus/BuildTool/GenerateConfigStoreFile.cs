@@ -33,16 +33,12 @@ namespace ZennoVex.Nimbus.BuildTool
         /// <returns>The command line representing the TargetAssemblyPath, IntermediateOutputDirectory and ConfigStoreFilePath parameters.</returns>
         protected override string GenerateCommandLineCommands()
         {
-            string commands = string.Empty;
-
             // Each argument is put in quotes so paths with spaces survive. A path ending in a
             // backslash would escape its closing quote, which is why the intermediate directory
             // has its trailing slash removed.
-            commands += string.Format("\"{0}\" " +
-                                      "\"{1}\" " +
-                                      "\"{2}\"", TargetAssemblyPath, RemoveTrailingSlash(IntermediateOutputDirectory), ConfigStoreFilePath);
-
-            return commands;
+            return string.Format("\"{0}\" " +
+                                 "\"{1}\" " +
+                                 "\"{2}\"", TargetAssemblyPath, RemoveTrailingSlash(IntermediateOutputDirectory), ConfigStoreFilePath);
         }
         
         #endregion

@@ -59,17 +59,11 @@ namespace ZennoVex.Nimbus.BuildTool
 		/// </summary>
 		protected override string GenerateCommandLineCommands()
 		{
-			// Note: we use an empty string as our initial command because
-			// ToolTask.GenerateCommandLineCommands uses the base string as our switch
-			// prefix.  Since we don't have any switches, just parameters, we just start with
-			// an empty string.
-			string result = string.Empty;
-
 			// Seven quoted arguments after "create", in this fixed order: assembly, intermediate
 			// folder, resource compiler, linker, output file, working folder, include path. The
 			// receiving tool reads them by position. Trailing slashes are removed, since a
 			// backslash before a closing quote would escape the quote.
-			return string.Format(result + "create \"{0}\" \"{1}\" \"{2}\" \"{3}\" \"{4}\" \"{5}\" \"{6}\"",
+			return string.Format("create \"{0}\" \"{1}\" \"{2}\" \"{3}\" \"{4}\" \"{5}\" \"{6}\"",
 				InputAssemblyPath,
 				RemoveTrailingSlash(IntermediateOutputDirectory),
 				ResourceCompilerPath,
