@@ -228,7 +228,7 @@ namespace ZennoVex.Nimbus.BuildTool
                 var description = match.Groups["description"].Value;
 
                 // Skip errors to ignore
-                if (isError && ErrorsToIgnore.Any(w => string.Equals(w, code, StringComparison.OrdinalIgnoreCase)))
+                if (isError && ErrorsToIgnore.Any(ignored => string.Equals(ignored, code, StringComparison.OrdinalIgnoreCase)))
                 {
                     // Codes are compared ordinally without case, so "cs100" in IgnoreErrors
                     // suppresses CS100.
@@ -236,7 +236,7 @@ namespace ZennoVex.Nimbus.BuildTool
                 }
 
                 // Skip warnings to ignore
-                if (!isError && WarningsToIgnore.Any(e => string.Equals(e, code, StringComparison.OrdinalIgnoreCase)))
+                if (!isError && WarningsToIgnore.Any(ignored => string.Equals(ignored, code, StringComparison.OrdinalIgnoreCase)))
                 {
                     // Ignored matches do not reach the counters, so an ignored error cannot fail
                     // the task.

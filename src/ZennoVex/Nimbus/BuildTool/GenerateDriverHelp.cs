@@ -75,16 +75,16 @@ namespace ZennoVex.Nimbus.BuildTool
 		{
 			string projectFilePath = FileUtilities.RemoveSurroundingMarks(NimbusProjectFilePath);
 			string outputFolderPath = RemoveTrailingSlash(FileUtilities.RemoveSurroundingMarks(OutputFolderPath));
-			string templatesFolder = FileUtilities.RemoveSurroundingMarks(TemplateFilePath);
+			string templatePath = FileUtilities.RemoveSurroundingMarks(TemplateFilePath);
 			string help3OutputFolder = RemoveTrailingSlash(FileUtilities.RemoveSurroundingMarks(Help3ContentPath));
 			string help3ContentFileBaseName = FileUtilities.RemoveSurroundingMarks(Help3ContentFileBaseName);
 
 			// The template path is tested with File.Exists, so it must name an existing file, not
 			// a folder, despite the message wording.
-			if (!System.IO.File.Exists(templatesFolder))
+			if (!System.IO.File.Exists(templatePath))
 			{
 				Log.LogError(" The HTML help template folder {0} does not exist. "
-					, templatesFolder);
+					, templatePath);
 				return false;
 			}
 
@@ -98,7 +98,7 @@ namespace ZennoVex.Nimbus.BuildTool
 			Log.LogMessage( " Project File Path: {0}\n Output Folder: {1}\n Template Folder: {2}\n Help3 Output Folder: {3}\n"
 							, projectFilePath
 							, outputFolderPath
-							, templatesFolder
+							, templatePath
 							, help3OutputFolder);
 
 			FolderUtility.EnsureExists(outputFolderPath);
@@ -127,7 +127,7 @@ namespace ZennoVex.Nimbus.BuildTool
 				helpFormats = HelpFormats.All;
 			}
 
-			if (!BuildHelp(projectFilePath, templatesFolder, helpFormats, outputFolderPath, help3OutputFolder, help3ContentFileBaseName, Help3ContentWillBeSigned))
+			if (!BuildHelp(projectFilePath, templatePath, helpFormats, outputFolderPath, help3OutputFolder, help3ContentFileBaseName, Help3ContentWillBeSigned))
 			{
 				return false;
 			}

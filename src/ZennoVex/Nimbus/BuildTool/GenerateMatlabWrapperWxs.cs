@@ -31,7 +31,7 @@ namespace ZennoVex.Nimbus.BuildTool
         /// Hides the base Driver with a cast; a project that is not a COM driver throws
         /// InvalidCastException on first use.
         /// </summary>
-        private IviComDriver Driver { get { return (IviComDriver)base.Driver;} }
+        private new IviComDriver Driver { get { return (IviComDriver)base.Driver;} }
 
         /// <summary>
         /// A missing project file only skips this task with a high-importance message.

@@ -311,15 +311,15 @@ namespace ZennoVex.Nimbus.BuildTool
         /// <returns>The generated code.</returns>
         string CreateMatlabSetPropertiesMethodParts(IviComDriver driver, IviComClass cls, IviComInterface intf, IviComProperty[] propertiesList, string matlabNamespace)
         {
-            StringBuilder notificationCallbacks = new StringBuilder();
+            StringBuilder methodParts = new StringBuilder();
 
             foreach (IviComProperty property in propertiesList)
             {
                 // One part per property, each followed by a line break, in the order of the array.
-                notificationCallbacks.AppendLine(CreateMatlabSetPropertiesMethodPart(driver, cls, intf, property, matlabNamespace));
+                methodParts.AppendLine(CreateMatlabSetPropertiesMethodPart(driver, cls, intf, property, matlabNamespace));
             }
 
-            return notificationCallbacks.ToString();
+            return methodParts.ToString();
         }
 
         /// <summary>Creates set properties method code for the given property.</summary>
@@ -412,7 +412,7 @@ namespace ZennoVex.Nimbus.BuildTool
         /// <returns>The Matlab get properties method.</returns>
         string CreateMatlabGetPropertiesMethod(IviComDriver driver, IviComClass cls, IviComInterface intf, string matlabNamespace)
         {
-            StringBuilder setPropertiesMethod = new StringBuilder();
+            StringBuilder getPropertiesMethod = new StringBuilder();
 
             // Methods and parameterized properties share one section. Methods are emitted first,
             // then the properties, in the order shown in CreateMatlabGetPropertiesMethodParts.
@@ -426,12 +426,12 @@ namespace ZennoVex.Nimbus.BuildTool
             // methods nor parameterized properties gets no get section.
             if (topLevelMethods.Length > 0 || topLevelProperties.Length > 0)
             {
-                setPropertiesMethod.Append(MatlabInterfaceFileTemplate.GetPropertiesMethod);
-                setPropertiesMethod.Replace(StringDecoder.Decode("ᒎᒭᓎᓏᓒᓗᓒᓝᓒᓘᓗᓜᒎ"),
+                getPropertiesMethod.Append(MatlabInterfaceFileTemplate.GetPropertiesMethod);
+                getPropertiesMethod.Replace(StringDecoder.Decode("ᒎᒭᓎᓏᓒᓗᓒᓝᓒᓘᓗᓜᒎ"),
                     CreateMatlabGetPropertiesMethodParts(driver, cls, intf, topLevelMethods, topLevelProperties, matlabNamespace));
             }
 
-            return setPropertiesMethod.ToString();
+            return getPropertiesMethod.ToString();
         }
 
         /// <summary>Creates get properties method code for the given method and property lists, with each item in a single part.</summary>
@@ -444,13 +444,13 @@ namespace ZennoVex.Nimbus.BuildTool
         /// <returns>The generated code.</returns>
         string CreateMatlabGetPropertiesMethodParts(IviComDriver driver, IviComClass cls, IviComInterface intf, IviComMethod[] methodsList, IviComProperty[] propertiesList, string matlabNamespace)
         {
-            StringBuilder notificationCallbacks = new StringBuilder();
+            StringBuilder methodParts = new StringBuilder();
 
             foreach (IviComMethod method in methodsList)
             {
                 // Parts are appended without a separating line break, so each part template must
                 // supply its own line endings.
-                notificationCallbacks.Append(CreateMatlabGetPropertiesMethodPart(driver, cls, intf, method, matlabNamespace));
+                methodParts.Append(CreateMatlabGetPropertiesMethodPart(driver, cls, intf, method, matlabNamespace));
             }
 
             foreach (IviComProperty property in propertiesList)
@@ -460,18 +460,18 @@ namespace ZennoVex.Nimbus.BuildTool
                 switch (property.Access)
                 {
                     case PropertyAccess.ReadWrite:
-                        notificationCallbacks.Append(CreateMatlabGetPropertiesMethodPart(driver, cls, intf, property, matlabNamespace));
+                        methodParts.Append(CreateMatlabGetPropertiesMethodPart(driver, cls, intf, property, matlabNamespace));
                         break;
                     case PropertyAccess.WriteOnly:
-                        notificationCallbacks.Append(CreateMatlabGetPropertiesMethodPartWriteOnly(driver, cls, intf, property, matlabNamespace));
+                        methodParts.Append(CreateMatlabGetPropertiesMethodPartWriteOnly(driver, cls, intf, property, matlabNamespace));
                         break;
                     case PropertyAccess.ReadOnly:
-                        notificationCallbacks.Append(CreateMatlabGetPropertiesMethodPartReadOnly(driver, cls, intf, property, matlabNamespace));
+                        methodParts.Append(CreateMatlabGetPropertiesMethodPartReadOnly(driver, cls, intf, property, matlabNamespace));
                         break;
                 }
             }
 
-            return notificationCallbacks.ToString();
+            return methodParts.ToString();
         }
 
         /// <summary>Creates get properties method code for the given read/write property.</summary>
